@@ -1850,34 +1850,4 @@ namespace TaFeTaListeRC {
 			}
 		}
 	}
-
-	/// <summary>
-	/// Combo item pairing a display text with a list id; ToString supplies the text the combo
-	/// shows.
-	/// </summary>
-	public class myItems
-	{
-		private string _display;
-		private int _value;
-		public myItems()
-		{
-		}
-
-		public string Display
-		{
-			get { return _display; }
-			set { _display = value; }
-		}
-
-		public int Value
-		{
-			get { return _value; }
-			set { _value = value; }
-		}
-
-		public override string ToString()
-		{
-			return Display;
-		}
-	}
 }
