@@ -315,7 +315,7 @@ namespace TaFeTaListeRC
 				if (FileExists(fullpath ))
 				{
 					DataSet tmpDataListe = new DataSet();
-					tmpDataListe.ReadXmlSchema(GetDataDirectory() + "DSListe.xsd"); 
+					tmpDataListe.ReadXmlSchema(GetDataDirectory() + "DsListe.xsd"); 
 					tmpDataListe.ReadXml(GetDataDirectory() + xml +".xml"); 
 					ds = tmpDataListe; 
 				}
