@@ -125,9 +125,9 @@ namespace TaFeTaListeRC
 		{
 			Assembly myAssembly = Assembly.GetExecutingAssembly();
 			// CodeBase is a URI, and LocalPath turns it back into a file system path.
-			Uri myUri = new Uri(Path.GetDirectoryName(myAssembly.GetName().CodeBase));
+			Uri myUri = new Uri(myAssembly.GetName().CodeBase);
 
-			return (myUri.LocalPath);
+			return (Path.GetDirectoryName(myUri.LocalPath));
 		}
 
 		public static void SetDataDirectory(string path)
