@@ -386,9 +386,10 @@ namespace TaFeTaListeRC
 				if (dr!=null ) 
 				{
 					// AcceptChanges after Delete removes the row for good, so the save below
-					// writes the parameters without it.
+					// writes the parameters without it. It is called on the table: a row just read
+					// is still Added, and Delete has already taken it out.
 					dr.Delete ();
-					dr.AcceptChanges(); 
+					dr.Table.AcceptChanges(); 
 					SaveParametres (); 
 				}
 				// 0 is also what GetDefautIdListe returns when the stored value is missing or not
