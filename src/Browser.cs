@@ -13,6 +13,7 @@ namespace TaFeTaListeRC
 		private System.Windows.Forms.TreeView TvDossiers;
 		private System.Windows.Forms.Button BtAnnuler;
 		private System.Windows.Forms.Button BtOk;
+		private string _Path = "";
 
 		/// <summary>
 		/// Chemin sur l'appareil du dossier choisi, par exemple \Storage\Program Files\TaFeTaListe\data.
@@ -21,11 +22,7 @@ namespace TaFeTaListeRC
 		{
 			get
 			{
-				if (this.TvDossiers.SelectedNode == null)
-				{
-					return "";
-				}
-				return "\\" + this.TvDossiers.SelectedNode.FullPath;
+				return _Path;
 			}
 		}
 
@@ -69,6 +66,11 @@ namespace TaFeTaListeRC
 			}
 		}
 
+		private void TvDossiers_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
+		{
+			_Path = "\\" + e.Node.FullPath;
+		}
+
 		/// <summary>
 		/// Nettoyage des ressources utilisées.
 		/// </summary>
@@ -106,6 +108,7 @@ namespace TaFeTaListeRC
 			this.TvDossiers.Size = new System.Drawing.Size(256, 280);
 			this.TvDossiers.TabIndex = 0;
 			this.TvDossiers.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.TvDossiers_BeforeExpand);
+			this.TvDossiers.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.TvDossiers_AfterSelect);
 			// 
 			// BtAnnuler
 			// 
