@@ -168,6 +168,7 @@ namespace TaFeTaListeRC.Tests
 		public void Dispose()
 		{
 			Form.Dispose();
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\TaFeTaListe", false);
 			Directory.Delete(Environment.GetEnvironmentVariable("RAPI_DEVICE_ROOT"), true);
 		}
 	}

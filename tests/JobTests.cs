@@ -36,19 +36,20 @@ namespace TaFeTaListeRC.Tests
 				Assert.Equal("TaFéTaListe Remote Control", a.Form.Text);
 				Assert.Equal(App.DataPath, a.Get<TextBox>("TbDataPath").Text);
 				a.Get<TextBox>("TbDataPath").Text = @"\Carte\data";
+				a.Form.Close();
+				Assert.Equal(@"\Carte\data", Registry.CurrentUser.OpenSubKey(@"Software\TaFeTaListe").GetValue("DataPath"));
+				string path = null;
+				Timer t = new Timer();
+				t.Tick += delegate
+				{
+					t.Stop();
+					path = Application.OpenForms[0].Controls.Find("TbDataPath", true)[0].Text;
+					Application.OpenForms[0].Close();
+				};
+				t.Start();
+				typeof(Form1).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+				Assert.Equal(@"\Carte\data", path);
 			}
-			Assert.Equal(@"\Carte\data", Registry.CurrentUser.OpenSubKey(@"Software\TaFeTaListe").GetValue("DataPath"));
-			string path = null;
-			Timer t = new Timer();
-			t.Tick += delegate
-			{
-				t.Stop();
-				path = Application.OpenForms[0].Controls.Find("TbDataPath", true)[0].Text;
-				Application.OpenForms[0].Close();
-			};
-			t.Start();
-			typeof(Form1).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-			Assert.Equal(@"\Carte\data", path);
 		}
 
 		[Fact]
