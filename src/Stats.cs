@@ -124,9 +124,10 @@ namespace TaFeTaListeRC
 
 		private void stats_Resize(object sender, System.EventArgs e)
 		{
-			// Keeps the chart the size of the form and forces a redraw at the new size.
-			this.pictureBox1.Width = this.Width;
-			this.pictureBox1.Height = this.Height;
+			// Keeps the chart the size of the form's client area below the buttons and forces a
+			// redraw at the new size.
+			this.pictureBox1.Width = this.ClientSize.Width;
+			this.pictureBox1.Height = this.ClientSize.Height - this.pictureBox1.Top;
 			this.pictureBox1.Invalidate();
 		}
 

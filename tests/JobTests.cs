@@ -322,8 +322,10 @@ namespace TaFeTaListeRC.Tests
 				{
 					if (f is stats) s = (stats)f;
 				}
+				Control chart = s.Controls.Find("pictureBox1", true)[0];
+				Assert.True(chart.Bottom <= s.ClientSize.Height);
 				((Button)s.Controls.Find("button1", true)[0]).PerformClick();
-				s.Controls.Find("pictureBox1", true)[0].Refresh();
+				chart.Refresh();
 				Assert.Single(s.DsListes.Tables);
 				Assert.Equal(string.Format("Total : {0:C}", 3f), s.Controls.Find("LbSum", true)[0].Text);
 				s.Close();
