@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -158,6 +159,21 @@ namespace TaFeTaListeRC.Tests
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The device's parameters file, as the device holds it.
+		/// </summary>
+		public static DataSet Parametres(string data)
+		{
+			DataSet p = new DataSet();
+			p.ReadXml(Path.Combine(data, "DSParametres.xml"));
+			return p;
+		}
+
+		public static string Parametre(string data, string id)
+		{
+			return Parametres(data).Tables["parametres"].Select("id_param = '" + id + "'")[0]["value"].ToString();
 		}
 
 		public string Read(string file)

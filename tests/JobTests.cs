@@ -259,9 +259,7 @@ namespace TaFeTaListeRC.Tests
 				a.Click("button1");
 				Assert.Contains("<lib_categorie>Fruits frais</lib_categorie>", a.Read("Courses.xml"));
 				Assert.Contains("<id_produit>5</id_produit>", a.Read("20261201093000.xml"));
-				DataSet p = new DataSet();
-				p.ReadXml(Path.Combine(a.Data, "DSParametres.xml"));
-				Assert.Equal("1", p.Tables["parametres"].Select("id_param = 'DefautXML'")[0]["value"]);
+				Assert.Equal("1", App.Parametre(a.Data, "DefautXML"));
 				Assert.Equal(3, a.Get<ProgressBar>("progressBar2").Value);
 			}
 		}
@@ -278,13 +276,11 @@ namespace TaFeTaListeRC.Tests
 					((Button)f.Controls.Find("TbOk", true)[0]).PerformClick();
 				});
 				a.Click("BtAddListe");
-				DataSet p = new DataSet();
-				p.ReadXml(Path.Combine(a.Data, "DSParametres.xml"));
-				DataRow dr = p.Tables["DataSetListe"].Select("name = 'Fête'")[0];
+				DataRow dr = App.Parametres(a.Data).Tables["DataSetListe"].Select("name = 'Fête'")[0];
 				Assert.Equal("Courses", dr["model"]);
 				Assert.Matches("^[0-9]{14}$", dr["file"].ToString());
 				Assert.True(File.Exists(Path.Combine(a.Data, dr["file"] + ".xml")));
-				Assert.Equal(dr["id_DataSetListe"], p.Tables["parametres"].Select("id_param = 'DefautXML'")[0]["value"]);
+				Assert.Equal(dr["id_DataSetListe"], App.Parametre(a.Data, "DefautXML"));
 				ComboBox cb = a.Get<ComboBox>("CbListe");
 				Assert.Equal(2, cb.Items.Count);
 				Assert.StartsWith("*Fête", cb.SelectedItem.ToString());
@@ -307,7 +303,7 @@ namespace TaFeTaListeRC.Tests
 				Assert.False(File.Exists(file));
 				Assert.Empty(a.Get<ComboBox>("CbListe").Items);
 				Assert.DoesNotContain("<DataSetListe>", a.Read("DSParametres.xml"));
-				Assert.Contains("<id_param>DefautXML</id_param>\n    <value>0</value>", a.Read("DSParametres.xml").Replace("\r", ""));
+				Assert.Equal("0", App.Parametre(a.Data, "DefautXML"));
 			}
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Data;
 using System.Globalization;
 using System.IO;
@@ -28,13 +27,6 @@ namespace TaFeTaListeRC.Tests
 			Tools.LoadModel("Courses", false);
 			Tools.SetDataDirectory(App.DataPath);
 			return data;
-		}
-
-		private static string Parametre(string data, string id)
-		{
-			DataSet p = new DataSet();
-			p.ReadXml(Path.Combine(data, "DSParametres.xml"));
-			return p.Tables["parametres"].Select("id_param = '" + id + "'")[0]["value"].ToString();
 		}
 
 		[Fact]
@@ -94,11 +86,11 @@ namespace TaFeTaListeRC.Tests
 			Assert.Equal("", Tools.GetParametre("Couleur"));
 			Tools.SetParametre("Couleur", "bleu");
 			Assert.Equal(count + 1, t.Rows.Count);
-			Assert.Equal("bleu", Parametre(data, "Couleur"));
+			Assert.Equal("bleu", App.Parametre(data, "Couleur"));
 			Tools.SetParametre("Couleur", "vert");
 			Assert.Equal(count + 1, t.Rows.Count);
 			Assert.Equal("vert", Tools.GetParametre("Couleur"));
-			Assert.Equal("vert", Parametre(data, "Couleur"));
+			Assert.Equal("vert", App.Parametre(data, "Couleur"));
 		}
 
 		[Fact]
@@ -141,7 +133,7 @@ namespace TaFeTaListeRC.Tests
 			Tools.DeleteListe(id);
 			Assert.False(File.Exists(Path.Combine(data, file + ".xml")));
 			Assert.Null(Tools.FindListeRow(id));
-			Assert.Equal("0", Parametre(data, "DefautXML"));
+			Assert.Equal("0", App.Parametre(data, "DefautXML"));
 			Assert.DoesNotContain("Noël", File.ReadAllText(Path.Combine(data, "DSParametres.xml")));
 			Tools.FindListeRow(1)["file"] = "DataSetListe";
 			File.WriteAllText(Path.Combine(data, "DataSetListe.xml"), "");
