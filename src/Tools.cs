@@ -20,6 +20,7 @@ namespace TaFeTaListeRC
 		public static DataSet dsModel= new DataSet();
 		public static DataSet dsParametres= new DataSet();
 		private static string _DataDirectory;
+		private static string _ModelName = "";
 
 		public static string GetTagValue(TreeNode tn, int index)
 		{
@@ -152,7 +153,7 @@ namespace TaFeTaListeRC
 			// list structure.
 			rapi.ReadXmlShemaFromDevice(ref ds, Tools.GetDataDirectory() + "\\DsListe.xsd"); 
 			// The file name is the current time, down to the second.
-			tmpXmlName = DateTime.Now.ToString("yyyyMMddhhmmss");
+			tmpXmlName = DateTime.Now.ToString("yyyyMMddHHmmss");
 			rapi.WriteXmlToDevice(ds , Tools.GetDataDirectory() + "\\" + tmpXmlName + ".xml");
 			rapi.Disconnect(); 
 			
@@ -232,6 +233,7 @@ namespace TaFeTaListeRC
 		public static void LoadModel( string ModelName, bool ViewCursor  )
 		{
 			string path = Tools.GetDataDirectory(); 
+			_ModelName = ModelName;
 			if (ViewCursor) {Cursor.Current = Cursors.WaitCursor; }
 
 			// FileExists shows a warning box when the file is missing, so every failed check here
@@ -288,7 +290,7 @@ namespace TaFeTaListeRC
 		public static void SaveModel ()
 		{
 			Cursor.Current = Cursors.WaitCursor;
-			dsModel.WriteXml(GetDataDirectory() + "DSModel.xml"); 
+			dsModel.WriteXml(GetDataDirectory() + GetXMLModelFile(GetModelName())); 
 			Cursor.Current = Cursors.Default;
 		}
 
@@ -366,7 +368,8 @@ namespace TaFeTaListeRC
 
 		public static string GetModelName()
 		{
-			return "";
+			// The model last read by LoadModel, which SaveModel writes back.
+			return _ModelName;
 		}
 
 		public static void DeleteListe(int id_DataSetListe)
@@ -392,9 +395,12 @@ namespace TaFeTaListeRC
 					dr.Table.AcceptChanges(); 
 					SaveParametres (); 
 				}
-				// 0 is also what GetDefautIdListe returns when the stored value is missing or not
-				// a number.
-				SetDefautIdListe(0); 
+				// Deleting the default list leaves no default. 0 is also what GetDefautIdListe
+				// returns when the stored value is missing or not a number.
+				if (GetDefautIdListe() == id_DataSetListe)
+				{
+					SetDefautIdListe(0); 
+				}
 			}
 		}
 

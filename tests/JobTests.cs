@@ -275,10 +275,11 @@ namespace TaFeTaListeRC.Tests
 					((ComboBox)f.Controls.Find("CbModel", true)[0]).SelectedIndex = 0;
 					((Button)f.Controls.Find("TbOk", true)[0]).PerformClick();
 				});
+				string before = DateTime.Now.ToString("yyyyMMddHHmmss");
 				a.Click("BtAddListe");
 				DataRow dr = App.Parametres(a.Data).Tables["DataSetListe"].Select("name = 'Fête'")[0];
 				Assert.Equal("Courses", dr["model"]);
-				Assert.Matches("^[0-9]{14}$", dr["file"].ToString());
+				Assert.InRange(dr["file"].ToString(), before, DateTime.Now.ToString("yyyyMMddHHmmss"));
 				Assert.True(File.Exists(Path.Combine(a.Data, dr["file"] + ".xml")));
 				Assert.Equal(dr["id_DataSetListe"], App.Parametre(a.Data, "DefautXML"));
 				ComboBox cb = a.Get<ComboBox>("CbListe");

@@ -38,7 +38,7 @@ namespace TaFeTaListeRC.Tests
 			Assert.Equal(5, Tools.dsModel.Tables["produit"].Rows.Count);
 			Tools.dsModel.Tables["categorie"].Rows.Find(1)["lib_categorie"] = "Agrumes";
 			Tools.SaveModel();
-			Assert.Contains("<lib_categorie>Agrumes</lib_categorie>", File.ReadAllText(data + "DSModel.xml"));
+			Assert.Contains("<lib_categorie>Agrumes</lib_categorie>", File.ReadAllText(data + "Courses.xml"));
 			DataSet l = Tools.LoadListe("20261201093000");
 			Assert.Equal(6, l.Tables["liste"].Rows.Find(1)["qte"]);
 			Assert.True(Tools.SaveListe(l, "copie"));
@@ -122,18 +122,18 @@ namespace TaFeTaListeRC.Tests
 		public void Lists_CreateRenameAndDelete()
 		{
 			string data = Load();
-			string before = DateTime.Now.ToString("yyyyMMddhhmmss");
+			string before = DateTime.Now.ToString("yyyyMMddHHmmss");
 			int id = Tools.CreateListe("Fête", "Courses");
 			Assert.Equal(2, id);
 			string file = Tools.GetXmlFile(id);
-			Assert.InRange(file, before, DateTime.Now.ToString("yyyyMMddhhmmss"));
+			Assert.InRange(file, before, DateTime.Now.ToString("yyyyMMddHHmmss"));
 			Assert.Contains("DsListe", File.ReadAllText(Path.Combine(data, file + ".xml")));
 			Tools.Renommerliste(id, "Noël");
 			Assert.Equal("Noël", Tools.GetListeLib(id));
 			Tools.DeleteListe(id);
 			Assert.False(File.Exists(Path.Combine(data, file + ".xml")));
 			Assert.Null(Tools.FindListeRow(id));
-			Assert.Equal("0", App.Parametre(data, "DefautXML"));
+			Assert.Equal("1", App.Parametre(data, "DefautXML"));
 			Assert.DoesNotContain("Noël", File.ReadAllText(Path.Combine(data, "DSParametres.xml")));
 			Tools.FindListeRow(1)["file"] = "DataSetListe";
 			File.WriteAllText(Path.Combine(data, "DataSetListe.xml"), "");
