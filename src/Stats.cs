@@ -168,9 +168,9 @@ namespace TaFeTaListeRC
 			// Calcule Offsets
 
 			int xOrigin = 10;
-			int yOrigin = e.ClipRectangle.Height - 10;
-			int xMax = xOrigin + e.ClipRectangle.Width - 30;
-			int yMax = yOrigin - e.ClipRectangle.Height + 20;
+			int yOrigin = pictureBox1.ClientRectangle.Height - 10;
+			int xMax = xOrigin + pictureBox1.ClientRectangle.Width - 30;
+			int yMax = yOrigin - pictureBox1.ClientRectangle.Height + 20;
 			int Screen_Width = xMax - xOrigin;
 			// Negative because yMax is above yOrigin. Bars therefore grow upward from the axis.
 			int Screen_Height = yMax - yOrigin;
@@ -222,6 +222,11 @@ namespace TaFeTaListeRC
 			}
 			// drawing done
 			this.LbSum.Text = String.Format("Total : {0:C}",tot); 
+			BarPen.Dispose();
+			BarBrush.Dispose();
+			BarWBrush.Dispose();
+			drawFont.Dispose();
+			drawFormat.Dispose();
 		}
 		private float GetSum(DataTable dt)
 		{

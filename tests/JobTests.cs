@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -325,6 +326,12 @@ namespace TaFeTaListeRC.Tests
 				chart.Refresh();
 				Assert.Single(s.DsListes.Tables);
 				Assert.Equal(string.Format("Total : {0:C}", 3f), s.Controls.Find("LbSum", true)[0].Text);
+				using (Bitmap b = new Bitmap(chart.Width, chart.Height))
+				using (Graphics g = Graphics.FromImage(b))
+				{
+					App.Call(s, "pictureBox1_Paint", chart, new PaintEventArgs(g, new Rectangle(0, 0, 20, 20)));
+					Assert.Equal(Color.Black.ToArgb(), b.GetPixel(chart.Width / 2, chart.Height - 10).ToArgb());
+				}
 				s.Close();
 			}
 		}
