@@ -1419,8 +1419,8 @@ namespace TaFeTaListeRC {
 		}
 
 		/// <summary>
-		/// Writes the model and the current list back to the device, then makes this list the
-		/// default. The maximum of 3 matches the three steps.
+		/// Writes the model loaded by Connecter back to its own file and the current list to the
+		/// device, then makes this list the default. The maximum of 3 matches the three steps.
 		/// </summary>
 		private void button1_Click_1(object sender, System.EventArgs e)
 		{
@@ -1433,7 +1433,7 @@ namespace TaFeTaListeRC {
 			r.Connect();
 			
 			//Sauvegarde du modele en cours
-			string ModelName = Tools.GetModelFile(CurrentIdListe);
+			string ModelName = this.ModelName;
 			string ModelFile = Tools.GetXMLModelFile(ModelName);
 			r.WriteXmlToDevice(Tools.dsModel, TbDataPath.Text + @"\" + ModelFile);
 			progressBar2.Value += 1;

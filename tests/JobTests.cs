@@ -248,9 +248,16 @@ namespace TaFeTaListeRC.Tests
 		[Fact]
 		public void Update_WritesModelAndListAndMakesListDefault()
 		{
-			using (App a = new App())
+			using (App a = new App(false))
 			{
-				Tools.dsParametres.Tables["parametres"].Rows.Find("DefautXML")["value"] = "0";
+				DataSet p = App.Parametres(a.Data);
+				p.Tables["DataSetListe"].Rows.Add("2", "Fête", "20261202100000", "Fete");
+				p.Tables["DataSetModel"].Rows.Add("Fete", "Fête du village", "Fete.xml");
+				p.WriteXml(Path.Combine(a.Data, "DSParametres.xml"));
+				File.Copy(Path.Combine(a.Data, "20261201093000.xml"), Path.Combine(a.Data, "20261202100000.xml"));
+				File.WriteAllText(Path.Combine(a.Data, "Fete.xml"), "<DSModel />");
+				a.Click("BtConnect");
+				a.Get<ComboBox>("CbListe").SelectedIndex = 1;
 				a.Select("Fruits");
 				a.Get<TextBox>("TbCategorie").Focus();
 				a.Get<TextBox>("TbCategorie").Text = "Fruits frais";
@@ -259,8 +266,10 @@ namespace TaFeTaListeRC.Tests
 				ClickIcon(a, a.Node("Eau"));
 				a.Click("button1");
 				Assert.Contains("<lib_categorie>Fruits frais</lib_categorie>", a.Read("Courses.xml"));
-				Assert.Contains("<id_produit>5</id_produit>", a.Read("20261201093000.xml"));
-				Assert.Equal("1", App.Parametre(a.Data, "DefautXML"));
+				Assert.Equal("<DSModel />", a.Read("Fete.xml"));
+				Assert.Contains("<id_produit>5</id_produit>", a.Read("20261202100000.xml"));
+				Assert.DoesNotContain("<id_produit>5</id_produit>", a.Read("20261201093000.xml"));
+				Assert.Equal("2", App.Parametre(a.Data, "DefautXML"));
 				Assert.Equal(3, a.Get<ProgressBar>("progressBar2").Value);
 			}
 		}
