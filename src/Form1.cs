@@ -1464,12 +1464,13 @@ namespace TaFeTaListeRC {
 		/// <summary>
 		/// Treats a click as a toggle only when it lands within 16 pixels left of the node text, on
 		/// the icon, inside the node's height. For example, with Bounds.Left = 40, x must be
-		/// between 24 and 40. It uses the coordinates saved by treeView1_MouseUp.
+		/// between 24 and 40. It uses the coordinates saved by treeView1_MouseUp once, and does
+		/// nothing while no node is selected.
 		/// </summary>
 		private void CheckClick()
 		{
 			TreeNode tn = treeView1.SelectedNode;
-			if (tn.Bounds.Top <= y)
+			if (tn != null && tn.Bounds.Top <= y)
 			{
 				if (tn.Bounds.Bottom >= y)
 				{
@@ -1478,6 +1479,10 @@ namespace TaFeTaListeRC {
 						if (tn.Bounds.Left >= x)
 						{
 							Selectionner();
+							// The click is spent: a later selection by code or keyboard must not
+							// toggle the node again with its coordinates.
+							x = -1;
+							y = -1;
 							if (tn.Checked)
 							{
 								GbSelection.Enabled = true;

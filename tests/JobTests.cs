@@ -161,6 +161,9 @@ namespace TaFeTaListeRC.Tests
 				Assert.Equal(0, Liste(a).Rows.Count);
 				Assert.False(a.Node("Pommes").Checked);
 				Assert.Equal(0, a.Node("Fruits").ImageIndex);
+				a.Select("Légumes");
+				a.Select("Fruits");
+				Assert.Equal(0, Liste(a).Rows.Count);
 			}
 		}
 
@@ -313,6 +316,7 @@ namespace TaFeTaListeRC.Tests
 				a.Click("BtDeleteListe");
 				Assert.False(File.Exists(file));
 				Assert.Empty(a.Get<ComboBox>("CbListe").Items);
+				App.Call(a.Form, "treeView1_MouseUp", a.Get<TreeView>("treeView1"), new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 				Assert.DoesNotContain("<DataSetListe>", a.Read("DSParametres.xml"));
 				Assert.Equal("0", App.Parametre(a.Data, "DefautXML"));
 			}
