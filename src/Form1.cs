@@ -1194,6 +1194,8 @@ namespace TaFeTaListeRC {
 					DataRow dr = Tools.FindRow(Tools.dsModel.Tables["categorie"], SelCateg);			
 					if (dr != null) 
 					{
+						// The current list loses the rows of the products deleted with the category.
+						Selectionner(tn, true);
 						//Recherche les produits associés et suppression
 						DataRow[] drChilds = dr.GetChildRows(Tools.dsModel.Relations["categorieproduit"]);
 						for (int i=0; i<=drChilds.GetUpperBound(0); i++)
@@ -1353,6 +1355,8 @@ namespace TaFeTaListeRC {
 						{
 							idx -= 1;
 						}
+						// The current list loses its row for the deleted product.
+						Selectionner(tn, true);
 						dr.Delete();
 
 						// When the deleted product was the only one in its category, the category

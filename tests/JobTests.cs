@@ -193,6 +193,7 @@ namespace TaFeTaListeRC.Tests
 				Assert.Null(a.Node("Fruits"));
 				Assert.Null(a.Node("Pommes"));
 				Assert.Null(Tools.dsModel.Tables["produit"].Rows.Find(1));
+				Assert.Null(Liste(a).Rows.Find(1));
 			}
 		}
 
@@ -222,10 +223,13 @@ namespace TaFeTaListeRC.Tests
 				App.Answer("No");
 				a.Click("BtSupprimerProduit");
 				Assert.NotNull(a.Node("Navets"));
+				ClickIcon(a, a.Node("Navets"));
+				Assert.NotNull(Liste(a).Rows.Find(6));
 				App.Answer("Yes");
 				a.Click("BtSupprimerProduit");
 				Assert.Null(a.Node("Navets"));
 				Assert.Null(prod.Rows.Find(6));
+				Assert.Null(Liste(a).Rows.Find(6));
 			}
 		}
 
