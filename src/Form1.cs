@@ -163,6 +163,14 @@ namespace TaFeTaListeRC {
 			RegistryKey rkRoot = Registry.CurrentUser;
 			RegistryKey rkTempSK = rkRoot.CreateSubKey( @"Software\TaFeTaListe");
 			rkTempSK.SetValue("DataPath", TbDataPath.Text);
+			rkTempSK.Close();
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
 
 			base.Dispose( disposing );
 		}
@@ -1852,6 +1860,7 @@ namespace TaFeTaListeRC {
 			if (rkTempSK != null)
 			{
 				TbDataPath.Text = (string)rkTempSK.GetValue("DataPath", @"\Storage\Program Files\TaFeTaListe\data");
+				rkTempSK.Close();
 			}
 			else
 			{
