@@ -255,7 +255,7 @@ namespace TaFeTaListeRC {
 			this.BtConnect.TabIndex = 0;
 			this.BtConnect.Text = "Connecter";
 			this.BtConnect.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-			this.BtConnect.Click += new System.EventHandler(this.button1_Click);
+			this.BtConnect.Click += new System.EventHandler(this.BtConnect_Click);
 			// 
 			// progressBar1
 			// 
@@ -379,7 +379,7 @@ namespace TaFeTaListeRC {
 			this.BtAddListe.Name = "BtAddListe";
 			this.BtAddListe.Size = new System.Drawing.Size(32, 21);
 			this.BtAddListe.TabIndex = 11;
-			this.BtAddListe.Click += new System.EventHandler(this.button3_Click);
+			this.BtAddListe.Click += new System.EventHandler(this.BtAddListe_Click);
 			// 
 			// label2
 			// 
@@ -831,7 +831,7 @@ namespace TaFeTaListeRC {
 		/// list of lists. The progress bar maximum of 4 matches the four device reads below. The
 		/// editing groups are enabled only when at least one list was found.
 		/// </summary>
-		private void button1_Click(object sender, System.EventArgs e)
+		private void BtConnect_Click(object sender, System.EventArgs e)
 		{
 			Tools.SetDataDirectory(TbDataPath.Text);
 			Cursor = Cursors.WaitCursor;
@@ -1784,7 +1784,7 @@ namespace TaFeTaListeRC {
 		/// Creates a new list, makes it the default, then reloads the combo, which selects it and
 		/// reads it from the device.
 		/// </summary>
-		private void button3_Click(object sender, System.EventArgs e)
+		private void BtAddListe_Click(object sender, System.EventArgs e)
 		{
 			NewListe n = new NewListe();
 			n.ShowDialog();
