@@ -851,12 +851,8 @@ namespace TaFeTaListeRC {
 			r.ReadXmlFromDevice(ref Tools.dsParametres , TbDataPath.Text + @"\DSParametres.xml");
 			progressBar1.Value += 1;
 			
-			int CurrentIdListe;
 			//Recherche de la liste par défaut
 			CurrentIdListe = Tools.GetDefautIdListe();
-			// The local variable shadows the field, so the field is copied explicitly here; the
-			// save in button1_Click_1 uses the field.
-			this.CurrentIdListe = CurrentIdListe;
 			ModelName = Tools.GetModelFile(CurrentIdListe);
 			ModelLib = Tools.GetModelLib(ModelName);
 			string ModelFile = Tools.GetXMLModelFile(ModelName);
@@ -1445,7 +1441,6 @@ namespace TaFeTaListeRC {
 			r.Connect();
 			
 			//Sauvegarde du modele en cours
-			string ModelName = this.ModelName;
 			string ModelFile = Tools.GetXMLModelFile(ModelName);
 			r.WriteXmlToDevice(Tools.dsModel, TbDataPath.Text + @"\" + ModelFile);
 			progressBar2.Value += 1;
@@ -1793,10 +1788,7 @@ namespace TaFeTaListeRC {
 				Application.DoEvents();
 				Cursor.Current = Cursors.WaitCursor;
 
-				string ListeName = n.ListeName;
-				string ModelName = n.ModelName;
-				int IdNewListe;
-				IdNewListe = Tools.CreateListe(ListeName, ModelName);
+				int IdNewListe = Tools.CreateListe(n.ListeName, n.ModelName);
 				Tools.SetDefautIdListe(IdNewListe);
 				LoadCbListe();
 			}
