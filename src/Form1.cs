@@ -899,17 +899,17 @@ namespace TaFeTaListeRC {
 			foreach (DataRow dr in Tools.dsParametres.Tables["DataSetListe"].Rows)
 			{
 				myItems myItem = new myItems();
-				string b="";
-				string g = dr["file"].ToString();
+				string prefix="";
+				string file = dr["file"].ToString();
 				// Builds a dd/mm/yy date from fixed positions in the file name, so "file" must be
-				// at least 8 characters long. For example, "LI240315" gives "15/03/24".
-				string Date = g.Substring(6,2)+"/"+g.Substring(4,2)+"/"+g.Substring(2,2);
+				// at least 8 characters long. For example, "20261201093000" gives "01/12/26".
+				string Date = file.Substring(6,2)+"/"+file.Substring(4,2)+"/"+file.Substring(2,2);
 				if ((int)dr["id_DataSetListe"] == idListe)
 				{
-					b = "*";
+					prefix = "*";
 					defaut = myItem;
 				}
-				myItem.Display = b + dr["name"]+" - "+Date +" - "+ Tools.GetModelLib(dr["model"].ToString());
+				myItem.Display = prefix + dr["name"]+" - "+Date +" - "+ Tools.GetModelLib(dr["model"].ToString());
 				myItem.Value = (int)dr["id_DataSetListe"];
 				CbListe.Items.Add(myItem);
 			}
