@@ -174,17 +174,14 @@ namespace TaFeTaListeRC
 			int Screen_Width = xMax - xOrigin;
 			// Negative because yMax is above yOrigin. Bars therefore grow upward from the axis.
 			int Screen_Height = yMax - yOrigin;
-			int num_tables = 1;
 			int Bar_Width;
-			int nFound;
-			int row;
+			int nTable;
 			float sum;
 			float tot = 0; 
 			float ScreenValue; 
 			float Tick;
 			System.Drawing.Pen BarPen = new Pen(Color.Black,3);
 			System.Drawing.SolidBrush BarBrush = new SolidBrush(Color.Black);
-			System.Drawing.SolidBrush BarWBrush = new SolidBrush(Color.White);
 			System.Drawing.Font drawFont = new System.Drawing.Font("Arial", 10); 
 			System.Drawing.StringFormat drawFormat = new System.Drawing.StringFormat();
 			drawFormat.Alignment = System.Drawing.StringAlignment.Center;
@@ -204,9 +201,9 @@ namespace TaFeTaListeRC
 				// Division is safe because the enclosing check ensures there is at least one
 				// table.
 				Bar_Width = Screen_Width / DsListes.Tables.Count;
-				for (nFound = 0; nFound < DsListes.Tables.Count; nFound++)
+				for (nTable = 0; nTable < DsListes.Tables.Count; nTable++)
 				{
-					sum = GetSum( DsListes.Tables[nFound] );
+					sum = GetSum( DsListes.Tables[nTable] );
 					tot += sum;
 					// A sum of 200 fills the full height. For example, a height of 248 gives
 					// yOrigin 238 and yMax 20, so Tick is -218/200 = -1.09 and a sum of 100 draws
@@ -224,7 +221,6 @@ namespace TaFeTaListeRC
 			this.LbSum.Text = String.Format("Total : {0:C}",tot); 
 			BarPen.Dispose();
 			BarBrush.Dispose();
-			BarWBrush.Dispose();
 			drawFont.Dispose();
 			drawFormat.Dispose();
 		}
