@@ -33,35 +33,35 @@ namespace TaFeTaListeRC
 		public static void SetTagValue(TreeNode tn, int index, string val)
 		{
 			string [] splits = tn.Tag.ToString().Split('|') ;
-			string SaveSplit=""; 
+			string tag=""; 
 			splits[index] = val;
-			foreach (string Save in splits)
+			foreach (string split in splits)
 			{
-				SaveSplit += Save +"|" ; 
+				tag += split +"|" ; 
 			}
-			tn.Tag = SaveSplit;
+			tn.Tag = tag;
 		}
 		/// <summary>
 		/// Rows.Find requires a primary key on the table and returns null when no row matches.
 		/// </summary>
-		public static DataRow FindRow(DataTable dt, int id_produit)
+		public static DataRow FindRow(DataTable dt, int id)
 		{
-			// Find corresponding product in ds using ID
-			return dt.Rows.Find(id_produit);
+			// Find corresponding row in ds using ID
+			return dt.Rows.Find(id);
 		}
 
 		public static DataRow FindRowCat (DataTable dt, TreeNode tn)
 		{
-			// Find corresponding product in ds using ID store in TreeNode tag
-			string Name = GetTagValue(tn, 0);
+			// Find corresponding category in ds using ID store in TreeNode tag
+			string id_categorie = GetTagValue(tn, 0);
 			
-			return FindRow(dt, Int32.Parse(Name)); 
+			return FindRow(dt, Int32.Parse(id_categorie)); 
 		}
 		public static DataRow FindRow (DataTable dt, TreeNode tn)
 		{
 			// Find corresponding product in ds using ID store in TreeNode tag
-			string Name = GetTagValue(tn, 1);
-			return FindRow(dt, Int32.Parse(Name)); 
+			string id_produit = GetTagValue(tn, 1);
+			return FindRow(dt, Int32.Parse(id_produit)); 
 		}
 
 		public static string GetParametre(string id_param)
