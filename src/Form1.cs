@@ -853,7 +853,7 @@ namespace TaFeTaListeRC {
 			
 			//Recherche de la liste par défaut
 			CurrentIdListe = Tools.GetDefautIdListe();
-			ModelName = Tools.GetModelFile(CurrentIdListe);
+			ModelName = Tools.GetListeModel(CurrentIdListe);
 			ModelLib = Tools.GetModelLib(ModelName);
 			string ModelFile = Tools.GetXMLModelFile(ModelName);
 			

@@ -192,7 +192,7 @@ namespace TaFeTaListeRC
 			}
 			return results; 
 		}
-		public static string GetModelFile(int id_DataSetListe)
+		public static string GetListeModel(int id_DataSetListe)
 		{
 			string results = "";
 			DataRow dr = dsParametres.Tables["DataSetListe"].Rows.Find(id_DataSetListe);

@@ -109,8 +109,8 @@ namespace TaFeTaListeRC.Tests
 			Load();
 			DataTable t = Tools.dsParametres.Tables["parametres"];
 			t.Rows.Find("DefautModel")["value"] = "Autre";
-			Assert.Equal("Courses", Tools.GetModelFile(1));
-			Assert.Equal("Autre", Tools.GetModelFile(99));
+			Assert.Equal("Courses", Tools.GetListeModel(1));
+			Assert.Equal("Autre", Tools.GetListeModel(99));
 			Assert.Equal(1, Tools.GetDefautIdListe());
 			t.Rows.Find("DefautXML")["value"] = "abc";
 			Assert.Equal(0, Tools.GetDefautIdListe());
