@@ -316,10 +316,9 @@ namespace TaFeTaListeRC
 				string fullpath = GetDataDirectory() + xml +".xml"; 
 				if (FileExists(fullpath ))
 				{
-					DataSet tmpDataListe = new DataSet();
-					tmpDataListe.ReadXmlSchema(GetDataDirectory() + "DsListe.xsd"); 
-					tmpDataListe.ReadXml(GetDataDirectory() + xml +".xml"); 
-					ds = tmpDataListe; 
+					ds = new DataSet();
+					ds.ReadXmlSchema(GetDataDirectory() + "DsListe.xsd"); 
+					ds.ReadXml(fullpath); 
 				}
 			}
 
