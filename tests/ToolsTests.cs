@@ -9,7 +9,7 @@ using Xunit;
 namespace TaFeTaListeRC.Tests
 {
 	/// <summary>
-	/// Tools' public calls, and the rules underneath the jobs.
+	/// Tools' public calls, and the rules underneath Form1's tasks.
 	/// </summary>
 	public class ToolsTests
 	{

@@ -10,9 +10,9 @@ using Xunit;
 namespace TaFeTaListeRC.Tests
 {
 	/// <summary>
-	/// One test a job of Form1, started as Main starts it, on a seeded device folder.
+	/// One test a task of Form1, started as Main starts it, on a seeded device folder.
 	/// </summary>
-	public class JobTests
+	public class Form1Tests
 	{
 		private static DataTable Liste(App a)
 		{
