@@ -10,7 +10,7 @@ using Xunit;
 namespace TaFeTaListeRC.Tests
 {
 	/// <summary>
-	/// One test a task of Form1, started as Main starts it, on a seeded device folder.
+	/// One test for each task of Form1, started as Main starts it, on a seeded device folder.
 	/// </summary>
 	public class Form1Tests
 	{
